@@ -1,0 +1,7 @@
+public class CarSaleDlg : BasePopupUI
+{
+    public enum CarSaleFrom
+    {
+        TestDrive
+    }
+}

@@ -1,0 +1,7 @@
+public class ShopDlg : BasePopupUI
+{
+    public enum ShopTabState
+    {
+        Vip
+    }
+}
