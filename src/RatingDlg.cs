@@ -13,6 +13,7 @@ public class RatingDlg : BasePopupUI
     private Vector3[] starsScale;
     private List<RectTransform> tipItems;
     private int totalScoreNum;
+    private int totalCoinNum;
 
     public Text rankIdx;
     public Text totalTime;
@@ -94,7 +95,7 @@ public class RatingDlg : BasePopupUI
         if (perfectDriftCount > 0.1f)
         {
             inst = XUtils.Tools.InstantiateRectTransform(rt, itemPanel, new Vector2(pos.x, pos.y - itemDisY * tipItems.Count), rt.localScale);
-            inst.Find("Lab-ShowItems").GetComponent<Text>().text = "Perfect Dirft x";
+            inst.Find("Lab-ShowItems").GetComponent<Text>().text = "Perfect Drift x";
             inst.Find("Lab-ShowItemsValue").GetComponent<Text>().text = perfectDriftCount + "";
             inst.Find("Lab-ShowAddScore").GetComponent<Text>().text = (perfectDriftCount * 10) + "";
             tipItems.Add(inst);
@@ -235,6 +236,7 @@ public class RatingDlg : BasePopupUI
         }
         // Gold includes the VIP levelReward fraction; 437 at 0.2 gives 524. It is granted on every
         // call to show.
+        totalCoinNum = (int)(totalScoreNum * (1f + vipExtraReward));
         RiseSdk.Instance.UM_bonus("Gold", (int)(totalScoreNum * (1f + vipExtraReward)), 1d, 2);
         LocalDB.updateGold((int)(totalScoreNum * (1f + vipExtraReward)));
 
@@ -321,7 +323,7 @@ public class RatingDlg : BasePopupUI
         {
             Go.killAllTweensWithTarget(totalScore);
             totalScore.text = totalScoreNum + "";
-            totalCoin.text = totalScore.text;
+            totalCoin.text = totalCoinNum + "";
 
             for (int i = 0; i < tipItems.Count; ++i)
             {
