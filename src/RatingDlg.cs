@@ -237,8 +237,8 @@ public class RatingDlg : BasePopupUI
         // Gold includes the VIP levelReward fraction; 437 at 0.2 gives 524. It is granted on every
         // call to show.
         totalCoinNum = (int)(totalScoreNum * (1f + vipExtraReward));
-        RiseSdk.Instance.UM_bonus("Gold", (int)(totalScoreNum * (1f + vipExtraReward)), 1d, 2);
-        LocalDB.updateGold((int)(totalScoreNum * (1f + vipExtraReward)));
+        RiseSdk.Instance.UM_bonus("Gold", totalCoinNum, 1d, 2);
+        LocalDB.updateGold(totalCoinNum);
 
         // During the forced guide, no progress, missions or analytics are recorded.
         if (!LocalDB.hasForceGuide)
@@ -403,7 +403,7 @@ public class RatingDlg : BasePopupUI
             (c) =>
             {
                 totalScore.text = totalScoreNum + "";
-                totalCoin.text = ((int) (totalScoreNum * (1f + vipExtraReward))) + "";
+                totalCoin.text = totalCoinNum + "";
                 tweening = false;
                 AudioPlayer.Instance.stopSound(XGlobal.GameSound.sfx_result_count.ToString());
             }
