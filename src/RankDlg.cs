@@ -164,6 +164,7 @@ public class RankDlg : BasePopupUI
 			}
 			catch (Exception e)
 			{
+				rankInfo = null;
 				LogManager.LogError("parse rank json data error\n" + e.StackTrace);
 			}
 			finally
