@@ -82,9 +82,9 @@ public class RankDlg : BasePopupUI
 			
 			// just to show user's info above ScrollRect, not in it.
 			// so we have to use verticalScrollRect.totalCount = count - 1.
-			trans.Find("BG/Player/RankNum").GetComponent<Text>().text = rankInfo[0, 0];
-			trans.Find("BG/Player/Name").GetComponent<Text>().text = rankInfo[0, 1];
-			trans.Find("BG/Player/Time").GetComponent<Text>().text = rankInfo[0, 2];
+			trans.Find("BG/Player/RankNum").GetComponent<Text>().text = rankInfo[0, RANK];
+			trans.Find("BG/Player/Name").GetComponent<Text>().text = rankInfo[0, NAME];
+			trans.Find("BG/Player/Time").GetComponent<Text>().text = rankInfo[0, SCORE];
 		}
 		else
 		{
@@ -134,8 +134,8 @@ public class RankDlg : BasePopupUI
 							jsonObj = list[i];
 							// Rank is kept as integer text because the row callbacks read it back
 							// with int.Parse.
-							rankInfo[i, 0] = (int)jsonObj["r"].n + string.Empty;
-							rankInfo[i, 2] = XUtils.Tools.convertToMinuteTime((int)jsonObj["s"].n);
+							rankInfo[i, RANK] = (int)jsonObj["r"].n + string.Empty;
+							rankInfo[i, SCORE] = XUtils.Tools.convertToMinuteTime((int)jsonObj["s"].n);
 							
 							string infoStr = jsonObj["i"].str;
 							if (!string.IsNullOrEmpty(infoStr))
@@ -147,15 +147,15 @@ public class RankDlg : BasePopupUI
 								JSONObject infoJson = new JSONObject(infoStr);
 								if (infoJson.HasField("nick"))
 								{
-									rankInfo[i, 1] = infoJson["nick"].str;
+									rankInfo[i, NAME] = infoJson["nick"].str;
 								}
 								if (infoJson.HasField("car"))
 								{
-									rankInfo[i, 3] = infoJson["car"].str;
+									rankInfo[i, CAR] = infoJson["car"].str;
 								}
 								if (infoJson.HasField("cid"))
 								{
-									rankInfo[i, 4] = infoJson["cid"].str;
+									rankInfo[i, COUNTRY] = infoJson["cid"].str;
 								}
 							}
 						}

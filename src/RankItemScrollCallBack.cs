@@ -37,11 +37,11 @@ public class RankItemScrollCallBack : ScrollCellCallBack
 		
 		base.ScrollCellIndex(idx);
 		
-		playerNameTxt.text = rankDatas[idx + 1, 1];
-		playerTimeTxt.text = rankDatas[idx + 1, 2];
-		carNameTxt.text = rankDatas[idx + 1, 3];		
+		playerNameTxt.text = rankDatas[idx + 1, RankDlg.NAME];
+		playerTimeTxt.text = rankDatas[idx + 1, RankDlg.SCORE];
+		carNameTxt.text = rankDatas[idx + 1, RankDlg.CAR];		
 		
-		int rankIdx = int.Parse(rankDatas[idx + 1, 0]);
+		int rankIdx = int.Parse(rankDatas[idx + 1, RankDlg.RANK]);
 		// Ranks 1 to 3 show a medal icon together with the number; other ranks show only the
 		// number.
 		if (rankIdx > 3)

@@ -38,16 +38,16 @@ public class RatePosItem : ScrollCellCallBack
 			// Wraps idx so that extra cells repeat rows rather than index past the end. For
 			// example, with 5 rows, cell 7 shows row 2.
 			idx %= datas.GetLength(0);
-			playerNameTxt.text = datas[idx, 1];
-			playerTimeTxt.text = datas[idx, 2];
-			carNameTxt.text = datas[idx, 3];
+			playerNameTxt.text = datas[idx, RankDlg.NAME];
+			playerTimeTxt.text = datas[idx, RankDlg.SCORE];
+			carNameTxt.text = datas[idx, RankDlg.CAR];
 			
-			int rankIdx = int.Parse(datas[idx, 0]);
+			int rankIdx = int.Parse(datas[idx, RankDlg.RANK]);
 			
 			rankNumObj.SetActive(true);
 			rankNumTxt.text = rankIdx.ToString();
 			
-			countryImg.sprite = XGlobal.instance.getCountryIconSprite(datas[idx, 4]);
+			countryImg.sprite = XGlobal.instance.getCountryIconSprite(datas[idx, RankDlg.COUNTRY]);
 			
 			// The rise badge shows only on the player's own row, which must match both its
 			// position and its rank.
