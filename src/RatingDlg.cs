@@ -152,11 +152,11 @@ public class RatingDlg : BasePopupUI
             float matchTime = RaceScene.instance.playerCarEngine.totalRunTime;
             // Scans from the last threshold down. With 3 entries, a time within timeStar[2] gives
             // rank 1, else within timeStar[1] rank 2, else within timeStar[0] rank 3.
-            for (int tmpInt = timeStar.Length - 1; tmpInt >= 0; --tmpInt)
+            for (int i = timeStar.Length - 1; i >= 0; --i)
             {
-                if (matchTime <= timeStar[tmpInt])
+                if (matchTime <= timeStar[i])
                 {
-                    rankNum = timeStar.Length - tmpInt;
+                    rankNum = timeStar.Length - i;
                     break;
                 }
             }
@@ -205,12 +205,9 @@ public class RatingDlg : BasePopupUI
         int matchStarNum = stars.Length - rankNum;
         curLevelStarNum = matchStarNum + 1;
 
-        Transform st = null;
         for (int i = 0; i < stars.Length; ++i)
         {
-            st = stars[i];
-
-            st.gameObject.SetActive(matchStarNum >= i);
+            stars[i].gameObject.SetActive(matchStarNum >= i);
         }
 
         int curTotalMatchIdx = 0;
