@@ -144,7 +144,7 @@ public class RatingDlg : BasePopupUI
         // Stays 4 in time trial when the time misses every threshold, which gives no multiplier
         // and no stars.
         int rankNum = 4;
-        int mutipleScoreFactor = 1;
+        int multipleScoreFactor = 1;
         float[] timeStar = XGlobal.instance.curCfgMatch.timeStar;
 
         if (XGlobal.instance.curCfgMatch.type == XGameConfigs.MatchType.TimeTrail)
@@ -187,17 +187,17 @@ public class RatingDlg : BasePopupUI
         // Score multiplier is 8, 4 and 2 for places 1 to 3, and 1 otherwise.
         if (rankNum == 1)
         {
-            mutipleScoreFactor = 8;
+            multipleScoreFactor = 8;
             XGlobal.instance.updateTask(XGameConfigs.MissionType.Rank1st, 1);
             XGlobal.instance.updateAchieve(XGameConfigs.MissionType.Rank1st, 1);
         }
         else if (rankNum == 2)
         {
-            mutipleScoreFactor = 4;
+            multipleScoreFactor = 4;
         }
         else if (rankNum == 3)
         {
-            mutipleScoreFactor = 2;
+            multipleScoreFactor = 2;
         }
 
         // Stars 0..matchStarNum are shown. With 3 stars, rank 1 gives matchStarNum 2 and shows all
@@ -219,7 +219,7 @@ public class RatingDlg : BasePopupUI
         curTotalMatchIdx += XGlobal.curSubLv;
         // Example: with 10 earlier matches, curSubLv 2 and rank 2, the base is (30 + 12 * 5) * 4 =
         // 360. Adding 3.5 s of fly time (17) and 6 counted tricks (60) gives 437.
-        totalScoreNum = (30 + curTotalMatchIdx * 5) * mutipleScoreFactor + (int)(flyTime * 5)
+        totalScoreNum = (30 + curTotalMatchIdx * 5) * multipleScoreFactor + (int)(flyTime * 5)
                    + (perfectDriftCount + perfectNitroCount + cityBreakCount + safeDriveCount + brushPastCount) * 10;
         totalScore.text = "0";
         totalCoin.text = "0";
